@@ -36,8 +36,8 @@ namespace ShowPathOnTabs.Core.Captioning
             options = options ?? CaptionOptions.Default;
             string fileName = Path.GetFileName(tabPath);
 
-            // Nothing else shares the name, so the plain file name says everything.
-            if (SiblingsOf(tabPath, openTabPaths).Count == 0)
+            // Captioning is off, or nothing else shares the name: the plain file name is shown.
+            if (!options.Enabled || SiblingsOf(tabPath, openTabPaths).Count == 0)
             {
                 return fileName;
             }

@@ -39,6 +39,15 @@ namespace ShowPathOnTabs.Core.Captioning.Tests
         }
 
         [Fact]
+        public void CaptioningOffGivesPlainFileNameEvenForSameNamedTabs()
+        {
+            string[] paths = { "/w/MyProjectFiles/x.txt", "/w/OtherProjectFiles/x.txt" };
+            CaptionOptions off = CaptionOptions.Default.With(enabled: false, abbreviateFolders: FolderAbbreviation.Always);
+
+            Assert.Equal(new[] { "x.txt", "x.txt" }, Captions(paths, off));
+        }
+
+        [Fact]
         public void FileNameThenPathLayoutPutsFoldersInParentheses()
         {
             string[] paths = { "/w/pages/main.css", "/w/lib/main.css" };
