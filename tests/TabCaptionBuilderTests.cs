@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ShowPathOnTabs.Core.Captioning;
 using Xunit;
 
 namespace ShowPathOnTabs.Core.Captioning.Tests
