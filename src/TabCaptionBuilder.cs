@@ -205,9 +205,9 @@ namespace ShowPathOnTabs.Core.Captioning
         /// <summary>
         /// Each regex alternative matches at least one character, so a non-empty string always has
         /// a match; an empty folder name (from a leading or doubled separator) yields no matches,
-        /// and Max then throws.
+        /// and counts as 0.
         /// </summary>
-        private static int LongestWord(string text) => WordPattern.Matches(text).Cast<Match>().Max(match => match.Length);
+        private static int LongestWord(string text) => WordPattern.Matches(text).Cast<Match>().Max(match => (int?)match.Length) ?? 0;
 
         private static string[] Abbreviate(string[] folders, int wordLength) =>
             folders.Select(folder => Abbreviate(folder, wordLength)).ToArray();

@@ -59,6 +59,7 @@ namespace ShowPathOnTabs.Core.Captioning.Tests
         [Theory]
         [InlineData(new[] { "/w/MyProjectFiles/x.txt", "/w/OtherProjectFiles/x.txt" }, new[] { "MyProFil/x.txt", "OthProFil/x.txt" })]
         [InlineData(new[] { "/w/ProjectAlpha/x.txt", "/w/ProjectAlps/x.txt" }, new[] { "ProjAlph/x.txt", "ProjAlps/x.txt" })]
+        [InlineData(new[] { "/a/x.txt", "/b/a/x.txt" }, new[] { "/x.txt", "b/x.txt" })]
         public void AbbreviateAlwaysShortensWordsWhileTabsStayDistinct(string[] paths, string[] expected)
         {
             Assert.Equal(expected, Captions(paths, CaptionOptions.Default.With(abbreviateFolders: FolderAbbreviation.Always)));
